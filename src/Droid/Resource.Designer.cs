@@ -84,14 +84,56 @@ namespace miriLio.Droid {
 			// aapt resource value: 0x7f020012
 			public const int Gradient = 2130837522;
 			
+			// aapt resource value: 0x7f020063
+			public const int gradientTableViewRowShadow = 2130837603;
+			
+			// aapt resource value: 0x7f020064
+			public const int gradientTableViewRowShadowDark = 2130837604;
+			
+			// aapt resource value: 0x7f020065
+			public const int gradientTableViewRowShadowLeftDark = 2130837605;
+			
+			// aapt resource value: 0x7f020066
+			public const int gradientTest = 2130837606;
+			
 			// aapt resource value: 0x7f020013
 			public const int home_dark = 2130837523;
 			
 			// aapt resource value: 0x7f020014
 			public const int home_light = 2130837524;
 			
+			// aapt resource value: 0x7f020067
+			public const int ic_account_box = 2130837607;
+			
+			// aapt resource value: 0x7f020068
+			public const int ic_account_box_white = 2130837608;
+			
+			// aapt resource value: 0x7f020069
+			public const int ic_calendar_day = 2130837609;
+			
+			// aapt resource value: 0x7f02006a
+			public const int ic_calendar_day_white = 2130837610;
+			
+			// aapt resource value: 0x7f02006b
+			public const int ic_cancelled_class = 2130837611;
+			
+			// aapt resource value: 0x7f02006c
+			public const int ic_cancelled_class_light = 2130837612;
+			
+			// aapt resource value: 0x7f02006d
+			public const int ic_event = 2130837613;
+			
+			// aapt resource value: 0x7f02006e
+			public const int ic_event_white = 2130837614;
+			
 			// aapt resource value: 0x7f020015
 			public const int ic_launcher = 2130837525;
+			
+			// aapt resource value: 0x7f02006f
+			public const int ic_launcher_dark = 2130837615;
+			
+			// aapt resource value: 0x7f020070
+			public const int ic_launcher_light = 2130837616;
 			
 			// aapt resource value: 0x7f020016
 			public const int Icon = 2130837526;
@@ -134,6 +176,12 @@ namespace miriLio.Droid {
 			
 			// aapt resource value: 0x7f020023
 			public const int menu_light = 2130837539;
+			
+			// aapt resource value: 0x7f020071
+			public const int news = 2130837617;
+			
+			// aapt resource value: 0x7f020072
+			public const int news_white = 2130837618;
 			
 			// aapt resource value: 0x7f020024
 			public const int nrindeksu_dark = 2130837540;
@@ -396,6 +444,9 @@ namespace miriLio.Droid {
 			
 			// aapt resource value: 0x7f060006
 			public const int DropDownNav_Dark = 2130968582;
+			
+			// aapt resource value: 0x7f06000a
+			public const int KaizenDark = 2130968586;
 			
 			// aapt resource value: 0x7f060003
 			public const int PopupMenu_Dark = 2130968579;
