@@ -40,7 +40,7 @@ namespace miriLio
 
             // A value that is not a bool falls back to false rather than throwing.
             if (GetValue(ZALROBEXImageViewCell.IsClickableProperty)!=null)this.IsClickable=GetValue(ZALROBEXImageViewCell.IsClickableProperty) as bool? ?? false;
-            this.ApplyBindings(null);
+            this.ApplyBindings();
 		}
 
 	}

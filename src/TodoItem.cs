@@ -56,7 +56,7 @@ namespace miriLio
 		{
 			if (LoginPage.isDark)
 				BackgroundColor = Color.Black;
-			SetBinding (TitleProperty, "Name");
+			this.SetBinding (TitleProperty, "Name");
 			NavigationPage.SetHasNavigationBar (this, true);
 
 			Label label = new Label {
@@ -231,7 +231,7 @@ namespace miriLio
 
 			if (item == null)
 				return;
-			App.navPage.PushAsync (new MapPage (item.BuldingId, item.Room));
+			App.navPage.PushAsync (new MapPage (item.BuldingId, item.Room, null));
 		}
 	}
 

@@ -112,7 +112,7 @@ namespace miriLio
 			var view = new TableView
 			{
 				HasUnevenRows = true,
-				Intent = TableIntent.ProfileSettings,
+				Intent = TableIntent.Settings,
 				Root = new TableRoot
 				{
 					new TableSection("Dane profilowe")
