@@ -189,7 +189,7 @@ namespace miriLio.Helpers
 					description = "sent unsuccessfull",
 					success = false
 				} ;
-				Uri url = new Uri("http://logs.example/errorlog/logerror.php");
+				Uri url = new Uri(Environment.GetEnvironmentVariable("MIRILIO_LOG_URL") ?? "http://logs.example/errorlog/logerror.php");
 				var webPage = await wc.PostPage(url, par);
 				string jsonBody = wc.GetString(webPage);
 				LastResp  = JsonConvert.DeserializeObject<resp>(jsonBody);
