@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using miriLio.Data;
 using USOSApiProxy;
-using miriLio.Pages;
 
 namespace miriLio
 {

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 
-using miriLio.Models;
 using miriLio.Settings;
 using SQLite;
 using System.Net.Http;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 
-using miriLio.Models;
 using miriLio.Settings;
 using miriLio.Helpers;
 using SQLite;
