@@ -84,9 +84,9 @@ namespace miriLio
                 // nothing unless an earlier load failed and reset the flag.
                 if (!isLoaded)
                 {
+                    isLoaded = true;
                     await ChangeDate(App.GetDate);
                 }
-                isLoaded = true;
             }
             catch (Exception ex)
             {
@@ -117,12 +117,13 @@ namespace miriLio
             {
                 error = ex;
             }
-            // On error the method returns before building a table. The previous Content and the
-            // picker date stay as they were.
+            // On error the method shows the error and returns before building a table. The picker
+            // date stays as it was, and isLoaded is cleared so that "Odśwież" loads again.
             if (error != null)
             {
                 await Logger.TraceError("Cancelled Classes Page error: {0}", error, error.Message);
                 ShowError("Problem z pobieraniem danych", "Wystąpił problem z pobieraniem danych: " + Logger.LastResp.GetCode("CCP9"));
+                isLoaded = false;
                 return;
             }
             // Entries are sorted by start_time before grouping, so each day group appears in the

@@ -540,7 +540,7 @@ namespace miriLio
 				default:
 					return null;
 			}
-			return null;
+			return tss;
 		}
 
 		public class TodoItemCell : ZALROBEXImageViewCell

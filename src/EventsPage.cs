@@ -159,7 +159,7 @@ namespace miriLio
             {
                 await Logger.TraceError("Events Page error - no taskts!", err);
                 ShowError("Problem z pobieraniem danych", "Wystąpił problem z pobieraniem danych: " + Logger.LastResp.GetCode("EP9"));
-                
+                isLoaded = false;
                 return;
             }
 
@@ -302,13 +302,13 @@ namespace miriLio
 
         protected override async Task LoadData()
         {
-            // Loads only once; later appearances keep the week the user last chose.
+            // Loads only once; later appearances keep the week the user last chose. A failed load
+            // clears isLoaded, so the error screen's "Odśwież" loads again.
             if (!isLoaded)
             {
+                isLoaded = true;
                 dp.Date = App.GetDate;
                 await ChangeDate(App.GetDate.Date);
-
-                isLoaded = true;
             }
         }
     }

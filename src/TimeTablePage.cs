@@ -109,7 +109,7 @@ namespace miriLio {
         async Task ChangeDate(DateTime dateFirstDay) {
             // Skips a reload of the week already shown and any call made while a load is running.
             // LastLoadedDate is set before the fetch, so asking again for the same date does not
-            // fetch again.
+            // fetch again; a failed fetch clears it.
             if (LastLoadedDate == dateFirstDay || isChanging)
                 return;
             isChanging = true;
@@ -128,6 +128,10 @@ namespace miriLio {
             if (tasks == null) {
                 await Logger.TraceError("TimeTablePage - cannot get tt: {0}", error, error == null ? null : error.Message);
                 this.ShowError("Problem z pobieraniem danych", "Wystąpił problem z pobieraniem danych" + Logger.LastResp.GetCode("TTP9") + " (Brak połączenia z USOS API)");
+                // Nothing of the failed load is kept, so "Odśwież" and the week buttons load again.
+                isChanging = false;
+                LastLoadedDate = null;
+                isLoaded = false;
                 return;
             }
             RefreshTimeTable();
@@ -249,8 +253,9 @@ namespace miriLio {
         bool isLoaded = false;
         protected override async Task LoadData() {
             // The data is loaded only the first time; returning to the page keeps the week already
-            // shown.
+            // shown. A failed load clears isLoaded, so the next call loads again.
             if (isLoaded == false) {
+                isLoaded = true;
                 // Setting the picker can raise DateSelected and start a load. Whichever call
                 // starts first does the loading, and the other one returns at the guard in
                 // ChangeDate.
@@ -258,7 +263,6 @@ namespace miriLio {
 
                 await ChangeDate(App.GetDate);
             }
-            isLoaded = true;
         }
         /// <summary>
         /// Until tableView exists, the base indicator is used. After that, the table is hidden and

@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using USOSApiProxy;
 
-[assembly: ExportRenderer(typeof(miriLio.NewsWebView), typeof(WebViewRenderer))]
+[assembly: ExportRenderer(typeof(miriLio.NewsWebView), typeof(miriLio.Droid.AndroidWebViewRenderer))]
 namespace miriLio
 {
     /// <summary>
@@ -117,8 +117,8 @@ namespace miriLio
 
     #region webview news
     /// <summary>
-    /// Empty subclass that exists so the assembly-level ExportRenderer can map it to the stock
-    /// WebViewRenderer.
+    /// Empty subclass that exists so the assembly-level ExportRenderer can map it to the app's
+    /// AndroidWebViewRenderer, whose client opens tapped links outside the app.
     /// </summary>
     public class NewsWebView : WebView
     {
