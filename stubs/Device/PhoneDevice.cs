@@ -18,6 +18,7 @@ namespace Phone
     {
         static readonly TimeSpan IdleWait = TimeSpan.FromSeconds(30);
 
+        static PhoneDevice current;
         readonly MainThread ui;
         readonly List<string> left = new List<string>();
         Activity activity;
@@ -44,15 +45,18 @@ namespace Phone
         /// </summary>
         public PhoneDevice(string storage)
         {
-            Directory.CreateDirectory(storage);
+            // .NET on Linux puts the personal folder at $HOME/Documents and gives "" while it is missing.
+            Directory.CreateDirectory(Path.Combine(storage, "Documents"));
             Environment.SetEnvironmentVariable("HOME", Path.GetFullPath(storage));
+            if (current == null)
+                StandIn.Phone.Left += line => current.OnLeft(line);
+            current = this;
             ui = MainThread.Current ?? new MainThread();
-            StandIn.Phone.Left += OnLeft;
-            StandIn.Phone.Launch = (type, intent) => Start(type);
+            StandIn.Phone.Launch = (type, intent) => current.Start(type);
             StandIn.Phone.Finished = finished =>
             {
-                if (finished == activity)
-                    activity = null;
+                if (finished == current.activity)
+                    current.activity = null;
             };
         }
 
