@@ -92,8 +92,7 @@ namespace Phone
         {
             for (var i = 0; i < 20; i++)
             {
-                ui.WaitIdle(IdleWait);
-                if (!ui.Invoke(() => Host.SyncPages()))
+                if (!ui.WaitIdle(IdleWait) | !ui.Invoke(() => Host.SyncPages()))
                     break;
             }
             ui.WaitIdle(IdleWait);
@@ -129,7 +128,11 @@ namespace Phone
                         throw new ArgumentException("no such button: " + arg);
                     break;
                 case "back":
-                    ui.Invoke(() => activity?.OnBackPressed());
+                    ui.Invoke(() =>
+                    {
+                        if (!Host.Dismiss())
+                            activity?.OnBackPressed();
+                    });
                     break;
                 case "menu":
                     ui.Invoke(() => Host.DispatchKey(Android.Views.Keycode.Menu));
@@ -153,6 +156,8 @@ namespace Phone
             var n = int.Parse(number);
             if (screen == null || n < 1 || n > screen.Touches.Count)
                 throw new ArgumentException("no element [" + number + "]");
+            if (ui.Invoke(() => Host.OpenDialog) != null)
+                throw new InvalidOperationException("a dialog is open: answer it or press back");
             ui.Invoke(() => screen.Touches[n - 1].Act(value));
         }
 

@@ -113,6 +113,7 @@ namespace Phone
             if (c == Color.Green) return "zielony";
             if (c == Color.Black) return "czarny";
             if (c == Color.White) return "biały";
+            if (c == Color.FromHex("0077ff")) return "niebieski";
             return c.ToHex();
         }
 
@@ -144,7 +145,13 @@ namespace Phone
                     break;
                 case Entry entry:
                     Numbered(depth, "pole: " + entry.Placeholder + " = \"" + (entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text) + "\"",
-                        t => { entry.Text = t; entry.SendCompleted(); });
+                        t =>
+                        {
+                            if (t == null)
+                                return;
+                            entry.Text = t;
+                            entry.SendCompleted();
+                        });
                     break;
                 case Button button:
                     Numbered(depth, "przycisk: " + button.Text, _ => ((IButtonController)button).SendClicked());
@@ -194,8 +201,8 @@ namespace Phone
         static string LabelText(Label label)
         {
             var color = label.TextColor;
-            var suffix = color == Color.Red || color == Color.Green || (color != Color.Default && color.R > 0.6 && color.G < 0.4) ? " {" + ColorName(color) + "}" : "";
-            return label.Text + suffix;
+            var plain = color == Color.Default || color == Color.Black || color == Color.White;
+            return label.Text + (plain ? "" : " {" + ColorName(color) + "}");
         }
 
         /// <summary>The texts and images inside a view, as one line.</summary>
@@ -341,7 +348,13 @@ namespace Phone
             }
             buffer.Append(html, pos, html.Length - pos);
             Flush(buffer, depth);
+            var shapes = Shape.Matches(html).Cast<Match>().ToList();
+            if (shapes.Count > 0)
+                Line(depth, "rysunek: widać " + string.Join(", ", shapes.Where(m => !m.Value.Contains("display: none")).Select(m => m.Groups[1].Value))
+                    + " (ukrytych: " + shapes.Count(m => m.Value.Contains("display: none")) + ")");
         }
+
+        static readonly Regex Shape = new Regex("<(?:g|path|rect|polygon|circle|ellipse|text)\\s[^>]*\\bid=\"([^\"]*)\"[^>]*>", RegexOptions.IgnoreCase);
 
         void Flush(StringBuilder buffer, int depth)
         {

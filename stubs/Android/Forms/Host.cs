@@ -21,12 +21,16 @@ namespace StandIn
         static bool subscribed;
         static List<Page> shown = new List<Page>();
         static readonly ConditionalWeakTable<object, object> renderers = new ConditionalWeakTable<object, object>();
+        static readonly List<object> dialogs = new List<object>();
 
         /// <summary>The activity whose application is shown.</summary>
         public static FormsApplicationActivity Activity { get; internal set; }
 
-        /// <summary>The open alert (AlertArguments) or action sheet (ActionSheetArguments), if any.</summary>
-        public static object OpenDialog { get; private set; }
+        /// <summary>The open alert (AlertArguments) or action sheet (ActionSheetArguments), if any; one opened meanwhile waits behind it.</summary>
+        public static object OpenDialog
+        {
+            get { return dialogs.FirstOrDefault(); }
+        }
 
         internal static void Subscribe()
         {
@@ -34,8 +38,8 @@ namespace StandIn
                 return;
             subscribed = true;
             MainThread.WaitsForUser = () => OpenDialog != null;
-            MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Host), Page.AlertSignalName, (page, args) => OpenDialog = args);
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Host), Page.ActionSheetSignalName, (page, args) => OpenDialog = args);
+            MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Host), Page.AlertSignalName, (page, args) => dialogs.Add(args));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(typeof(Host), Page.ActionSheetSignalName, (page, args) => dialogs.Add(args));
         }
 
         /// <summary>The buttons of the open dialog, in the order shown.</summary>
@@ -54,12 +58,24 @@ namespace StandIn
             var dialog = OpenDialog;
             if (!DialogButtons().Contains(button))
                 return false;
-            OpenDialog = null;
+            dialogs.Remove(dialog);
             if (dialog is AlertArguments alert)
                 alert.SetResult(button == alert.Accept);
             else
                 ((ActionSheetArguments)dialog).SetResult(button);
             return true;
+        }
+
+        /// <summary>Back closes the open dialog without choosing, as on Android; false when none is open.</summary>
+        public static bool Dismiss()
+        {
+            var dialog = OpenDialog;
+            dialogs.Remove(dialog);
+            if (dialog is AlertArguments alert)
+                alert.SetResult(false);
+            else if (dialog is ActionSheetArguments sheet)
+                sheet.SetResult(null);
+            return dialog != null;
         }
 
         /// <summary>The pages shown now, outermost first.</summary>
@@ -112,7 +128,7 @@ namespace StandIn
             foreach (var page in Enumerable.Reverse(shown))
                 page.SendDisappearing();
             shown = new List<Page>();
-            OpenDialog = null;
+            dialogs.Clear();
         }
 
         /// <summary>The element's renderer, created and set up the first time it is shown.</summary>
