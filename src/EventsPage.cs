@@ -180,12 +180,12 @@ namespace miriLio
 
                 if (task.end_time.HasValue)
                 {
-                    DateTime lastday = (task.end_time.Value > dateFirstDay.AddDays(7) ? dateFirstDay.AddDays(7) : task.end_time.Value);
+                    DateTime lastday = (task.end_time.Value > dateFirstDay.AddDays(7).AddSeconds(-1) ? dateFirstDay.AddDays(7).AddSeconds(-1) : task.end_time.Value);
                     
                     // Adds one cloned row for each later day the all-day event spans, capped at
-                    // the window end. Example: window starts on the 1st, event runs from the 3rd
-                    // to the 5th, so the original stays on the 3rd and clones go on the 4th and
-                    // 5th.
+                    // the window's last moment, so no row falls on the day after the window.
+                    // Example: window starts on the 1st, event runs from the 3rd to the 5th, so
+                    // the original stays on the 3rd and clones go on the 4th and 5th.
                     for (date = date.AddDays(1); date <= lastday; date = date.AddDays(1))
                     {
                         ZALROBEXEvent newTask = task.Clone();

@@ -87,7 +87,7 @@ namespace miriLio.Tests
                 Assert.Equal(2, screen.Split("Sesja").Length - 1);
                 Shows("— " + Day(today.AddDays(5)) + " —\n    [9] Remont", screen);
                 Shows("— " + Day(today.AddDays(6)) + " —\n    [10] Remont", screen);
-                Assert.DoesNotContain(Day(today.AddDays(8)), screen);
+                Assert.DoesNotContain(Day(today.AddDays(7)), screen);
             }
             finally
             {
