@@ -240,7 +240,7 @@ namespace Xamarin.Forms.Platform.Android
     {
         public static global::Android.Graphics.Color ToAndroid(this Color color)
         {
-            return new global::Android.Graphics.Color((int)(color.A * 255), (int)(color.R * 255), (int)(color.G * 255), (int)(color.B * 255));
+            return new global::Android.Graphics.Color((int)(color.R * 255), (int)(color.G * 255), (int)(color.B * 255), (int)(color.A * 255));
         }
     }
 }

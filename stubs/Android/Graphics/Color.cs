@@ -3,11 +3,11 @@ namespace Android.Graphics
 {
     public struct Color
     {
-        public Color(int r, int g, int b) : this(255, r, g, b)
+        public Color(int r, int g, int b) : this(r, g, b, 255)
         {
         }
 
-        public Color(int a, int r, int g, int b)
+        public Color(int r, int g, int b, int a)
         {
             R = (byte)r;
             G = (byte)g;
