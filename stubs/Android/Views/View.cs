@@ -78,12 +78,6 @@ namespace Android.Views
             listeners.Remove(victim);
         }
 
-        public void DispatchOnGlobalLayout()
-        {
-            foreach (var listener in listeners.ToArray())
-                listener.OnGlobalLayout();
-        }
-
         public interface IOnGlobalLayoutListener
         {
             void OnGlobalLayout();

@@ -1,5 +1,5 @@
-/* Stand-in for Mono.Android's Android.Widget.AdapterView, ListView and BaseAdapter: a list shows
-   the rows its adapter gives, and a touched row raises ItemClick or ItemLongClick. */
+/* Stand-in for Mono.Android's Android.Widget.AdapterView, ListView and BaseAdapter: a list keeps
+   its adapter and the row-click events the app subscribes to. */
 using System;
 using Android.Content;
 using Android.Views;
@@ -15,24 +15,6 @@ namespace Android.Widget
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
-
-        public bool PerformItemClick(View view, int position, long id)
-        {
-            if (ItemClick == null)
-                return false;
-            ItemClick(this, new ItemClickEventArgs(this, view, position, id));
-            return true;
-        }
-
-        /// <summary>Stand-in only: a long press on a row, as Android's list delivers it.</summary>
-        public bool PerformItemLongClick(View view, int position, long id)
-        {
-            if (ItemLongClick == null)
-                return false;
-            var args = new ItemLongClickEventArgs(true, this, view, position, id);
-            ItemLongClick(this, args);
-            return args.Handled;
-        }
 
         public class ItemClickEventArgs : EventArgs
         {
