@@ -85,14 +85,13 @@ namespace miriLio
                 result = result.Replace("<body>", $"<body><h1>Budynek nie został znaleziony</h1>");
 
             // Every element whose id starts with "b" is hidden, then the requested building is
-            // shown again, and line 81 shows "base" again as well. The match is a prefix, so
-            // "bA_x5F_1" also shows "bA_x5F_12".
-            result = result.Replace("id=\"b", "style=\"display: none; \" id=\"b").Replace("style=\"display: none; \" id=\"b" + path_building_id, "id=\"b");
+            // shown again, and line 81 shows "base" again as well.
+            result = result.Replace("id=\"b", "style=\"display: none; \" id=\"b").Replace("style=\"display: none; \" id=\"b" + path_building_id + "\"", "id=\"b" + path_building_id + "\"");
 			result = result.Replace("style=\"display: none; \" id=\"base\"", "id=\"base\"");
 
             // Elements with ids starting with "l" go through the same hide-all, show-one pass,
             // keyed on the same building id.
-            result = result.Replace("id=\"l", "style=\"display: none; \" id=\"l").Replace("style=\"display: none; \" id=\"l" + path_building_id, "id=\"l");
+            result = result.Replace("id=\"l", "style=\"display: none; \" id=\"l").Replace("style=\"display: none; \" id=\"l" + path_building_id + "\"", "id=\"l" + path_building_id + "\"");
 
             htmlSource.Html = result;
             

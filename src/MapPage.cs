@@ -116,9 +116,8 @@ namespace miriLio
                 if (!result.Contains($"id=\"p{room_number}\""))
                     result = result.Replace("<body>", $"<body><h1>Sala nie została znaleziona</h1>");
 
-                // All "p" elements are hidden except those whose id starts with "p" plus the room
-                // number, so room "1" also leaves "p12" visible.
-                result = result.Replace("id=\"p", "style=\"display: none; \" id=\"p").Replace("style=\"display: none; \" id=\"p" + room_number, "id=\"p");
+                // All "p" elements are hidden except the one whose id is "p" plus the room number.
+                result = result.Replace("id=\"p", "style=\"display: none; \" id=\"p").Replace("style=\"display: none; \" id=\"p" + room_number + "\"", "id=\"p" + room_number + "\"");
 
                 htmlSource.Html = result;
 

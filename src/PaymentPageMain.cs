@@ -31,8 +31,7 @@ namespace miriLio
 
         /// <summary>
         /// Runs when the balance label is tapped. If the sheet is cancelled, val stays empty and
-        /// the clipboard is not touched. After the sheet closes, the list switches to the
-        /// PaymentItemCell template.
+        /// the clipboard is not touched.
         /// </summary>
         private async void t_Tapped(object sender, EventArgs e)
         {
@@ -48,7 +47,6 @@ namespace miriLio
             }
 
             SetClipboardValue(val);
-            paymentsList.ItemTemplate = new DataTemplate(typeof(PaymentItemCell));
             // Removing the handler before adding it again keeps a single subscription, so one tap
             // never opens the details page twice.
             paymentsList.ItemTapped -= this.paymentsList_ItemTapped;

@@ -72,9 +72,9 @@ namespace miriLio
             var terms = grades.terms.OrderByDescending(d => d.order_key);
             // The newest term's end date is pushed 200 days into the future, so it is treated as
             // not yet finished. This changes the shared object that ClassesGradesPage later
-            // receives. First() throws when there are no terms, and that exception is outside the
-            // try.
-            terms.First().end_date = DateTime.Now.AddDays(200);
+            // receives. A student with no terms yet gets an empty table.
+            if (terms.Any())
+                terms.First().end_date = DateTime.Now.AddDays(200);
 
             var section = new TableSection("Wybierz semestr");
             var table = new TableView() { HasUnevenRows = true, Root = new TableRoot { section } };

@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Gcm.Client;
 using miriLio.Droid;
 using StandIn;
@@ -186,6 +187,16 @@ namespace miriLio.Tests
             Shows("Analiza matematyczna I · Wykład {niebieski} · 4\n", grades);
             phone.Run("back");
             Shows("Brak ocen", phone.Tap("Semestr letni"));
+
+            var restore = Swap(f.User("654321")["grades"].AsObject(), "terms", new JsonArray());
+            try
+            {
+                Shows("Wybierz semestr", f.Open("654321", "student2", "Studia", "Moje oceny").Text);
+            }
+            finally
+            {
+                restore();
+            }
         }
 
         [Fact]
@@ -208,8 +219,10 @@ namespace miriLio.Tests
             Shows("120,00 zł {zielony}", phone.Text);
             phone.Run("back");
             phone.Tap("Saldo:");
-            phone.Run("answer Skopiuj saldo");
+            Shows("Wpłaty wszystkie · Liczba wpłat: 2", phone.Run("answer Skopiuj saldo"));
             Assert.Contains("clipboard: -130,50", phone.Left);
+            phone.Tap("Wpłaty wszystkie");
+            Assert.StartsWith("== Moje płatnosci ==", phone.Run("back"));
 
             var empty = f.Open("654321", "student2", "Studia", "Moje płatności");
             Shows("Saldo: -200,00 zł {czerwony}", empty.Text);
@@ -342,11 +355,9 @@ namespace miriLio.Tests
         public void J16_MapsShowOnlyTheBuildingOrRoom()
         {
             var phone = f.Open("123456", "student1", "Plan zajęć", "10:00", "Budynek ·");
-            var html = Html();
-            Assert.Equal(new[] { "bWOY_x5F_23", "lWOY_x5F_23" }, Hidden(html));
+            Shows("rysunek: widać base, bWOY_x5F_21, lWOY_x5F_21 (ukrytych: 4)", phone.Text);
             phone.Run("back");
-            phone.Tap("Pokój ·");
-            Assert.Equal(new[] { "p223" }, Hidden(Html()));
+            Shows("rysunek: widać base, p222 (ukrytych: 2)", phone.Tap("Pokój ·"));
             phone.Run("back");
             phone.Run("back");
 

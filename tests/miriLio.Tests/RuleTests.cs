@@ -209,10 +209,10 @@ namespace miriLio.Tests
         }
 
         [Theory]
-        [InlineData("WOY/23", null, "bWOY_x5F_21 lWOY_x5F_21", null)]
-        [InlineData("WOY/15", null, "bWOY_x5F_21 lWOY_x5F_21 bWOY_x5F_23 lWOY_x5F_23", "Budynek nie został znaleziony")]
+        [InlineData("WOY/23", null, "bWOY_x5F_21 lWOY_x5F_21 bWOY_x5F_21a lWOY_x5F_21a", null)]
+        [InlineData("WOY/15", null, "bWOY_x5F_21 lWOY_x5F_21 bWOY_x5F_23 lWOY_x5F_23 bWOY_x5F_21a lWOY_x5F_21a", "Budynek nie został znaleziony")]
         [InlineData("DEW/BN", null, "", "Budynek nie znaleziony.")]
-        [InlineData("WOY/21", "222", "p223", null)]
+        [InlineData("WOY/21", "222", "p223 p222a", null)]
         [InlineData("WOY/21", "999", "p113 p114", "Sala nie została znaleziona")]
         [InlineData("WOY/15", "1506", "", "Budynek nie znaleziony.")]
         public void MapsHideEverythingButTheAskedBuildingOrRoom(string building, string room, string hidden, string heading)
