@@ -30,8 +30,8 @@ namespace miriLio
 		public static bool isDark;
 
 		/// <summary>
-		/// The application that signed in by itself last, so auto-login runs once for each start
-		/// of the app and not again after a logout.
+		/// The application whose first login page has appeared, so auto-login runs only on the
+		/// first login page of each start of the app and never on the one a logout shows.
 		/// </summary>
 		static ILoginManager autoLoginDoneFor;
 
@@ -79,11 +79,11 @@ namespace miriLio
 
 			Appearing += async (s, e) =>
 			{
-				if (App.Database.Settings.AutoLogin && App.Database.Settings.IsRemembered && autoLoginDoneFor != lm)
-				{
-					autoLoginDoneFor = lm;
+				if (autoLoginDoneFor == lm)
+					return;
+				autoLoginDoneFor = lm;
+				if (App.Database.Settings.AutoLogin && App.Database.Settings.IsRemembered)
 					await SignIn();
-				}
 			};
 		}
 
@@ -133,6 +133,12 @@ namespace miriLio
 			}
 
 			Logger.User = login.Text;
+			if (App.Database.Settings.IsRemembered)
+			{
+				App.Database.Settings.Login = login.Text;
+				App.Database.Settings.Password = password.Text;
+				App.Database.SaveSettings();
+			}
 			if (App.Database.Settings.RegisterPushup == true)
 			{
 				RegisterPushup();
@@ -146,15 +152,20 @@ namespace miriLio
 		}
 
 		/// <summary>
-		/// Takes this device's registration off the server, then off GCM.
+		/// Takes this device's registration off GCM, whose callback in MyIntentService takes it off
+		/// the server; a failure is logged and swallowed, as MainActivity.RegisterGCM does.
 		/// </summary>
 		public static async Task UnregisterPushup()
 		{
 			var context = MainActivity.Instance;
-			if (GcmClient.IsRegistered(context))
+			try
 			{
-				await App.api.UnRegisterGCM(GcmClient.GetRegistrationId(context));
-				GcmClient.UnRegister(context);
+				if (GcmClient.IsRegistered(context))
+					GcmClient.UnRegister(context);
+			}
+			catch (Exception ex)
+			{
+				await Logger.TraceError("Cannot unregister GCM: {0}", ex, ex.Message);
 			}
 		}
 	}

@@ -401,8 +401,12 @@ namespace miriLio.Tests
             phone.Run("answer OK");
             Assert.Equal("", App.Database.Settings.Login);
             phone.Tap("powiadomienia push");
+            AppFixture.PointAt(AppFixture.ClosedUrl(), f.Url);
+            var logs = f.Store.ErrorLogs.Count;
             phone.Run("answer Tak");
-            phone.Run("answer OK");
+            Shows("Włącz powiadomienia push {niebieski} · Wyłączone", phone.Run("answer OK"));
+            AppFixture.PointAt(f.Url, f.Url);
+            Assert.Equal(logs + 1, f.Store.ErrorLogs.Count);
             Assert.False(App.Database.Settings.RegisterPushup);
 
             phone.Tap("Temat kolorystyczny");
@@ -416,9 +420,17 @@ namespace miriLio.Tests
         [Fact]
         public void J18_LogOutReturnsToTheLoginPage()
         {
-            var phone = f.SignIn("123456", "student1");
+            var phone = f.SignIn("123456", "student1", s => { s.IsRemembered = true; s.Login = "654321"; s.Password = "student2"; });
+            Assert.Equal(("123456", "student1"), (App.Database.Settings.Login, App.Database.Settings.Password));
+            phone.Tap("pasek: Ustawienia");
+            phone.Tap("Automatyczne Logowanie");
+            phone.Run("answer OK");
             phone.Run("menu");
             Assert.StartsWith("== miriLio - Logowanie ==", phone.Tap("Wyloguj"));
+            phone.Type("Hasło", "zle");
+            phone.Tap("Zaloguj");
+            phone.Run("answer OK");
+            Assert.Equal("student1", App.Database.Settings.Password);
 
             phone = f.Boot(s => { s.IsRemembered = true; s.AutoLogin = true; s.Login = "123456"; s.Password = "student1"; });
             phone.Tap("pasek: Ustawienia");
