@@ -12,7 +12,6 @@ using Android.Views;
 using System.Reflection;
 
 
-[assembly: ExportRenderer(typeof(TableView), typeof(miriLio.Droid.AndroidTableViewModelRenderer))]
 namespace miriLio.Droid
 {
     public static class ObjectTypeHelper

@@ -81,11 +81,14 @@ namespace miriLio.Droid
 					if (ok)
 					{
 						var result = await App.api.GetCancelledClasses(App.GetDate, null, true);
-						result.Where(c => c.updated_at != null && c.updated_at > App.Database.Settings.LastCCDate);
+						var changed = result.Where(c => c.updated_at != null && c.updated_at > App.Database.Settings.LastCCDate).ToList();
 						// The check time is saved before the notification is built, so it persists
 						// even if building or showing the notification throws.
 						App.Database.Settings.LastCCDate = DateTime.Now;
 						App.Database.SaveSettings();
+						// Only classes changed since the last check are news: without any, nothing is posted.
+						if (changed.Count == 0)
+							return;
 
 						// If the push lacks "msg" or "title", Polish default texts are shown.
 						var msg = intent.Extras.ContainsKey("msg") ? intent.Extras.GetString("msg") : "Nastąpiły zmiany w planie zajęć";
@@ -114,7 +117,7 @@ namespace miriLio.Droid
 							.SetDefaults((int)(NotificationDefaults.Sound | NotificationDefaults.Vibrate))
 							.SetNumber(1)
 							.SetSmallIcon(Resource.Drawable.odwolane_dark)
-							.SetContentText(string.Format(msg)); 
+							.SetContentText(msg); 
 						
 						var notificationManager = (NotificationManager)GetSystemService(NotificationService);
 						// A fixed id makes each new message replace the previous notification

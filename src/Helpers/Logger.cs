@@ -128,9 +128,10 @@ namespace miriLio.Helpers
 			MethodBase me = frame.GetMethod();
 			try
 			{
-                // Skips the logger's Trace* frames to reach the caller. If the stack runs out, the
-                // null frame throws, and the catch keeps the last frame found.
-                while (me.DeclaringType.FullName == myFullName && me.Name.StartsWith("Trace"))
+                // Skips the logger's frames, its async Trace* methods' state machines (nested types)
+                // included, and the async plumbing that starts them, to reach the caller. If the
+                // stack runs out, the null frame throws, and the catch keeps the last frame found.
+                while (me.DeclaringType.FullName.StartsWith(myFullName) || me.DeclaringType.Namespace == "System.Runtime.CompilerServices")
 				{
                     frame = stackTrace.GetFrame(++level);
 					me = frame.GetMethod();
@@ -164,9 +165,9 @@ namespace miriLio.Helpers
 		private static async Task FlushMessage(string message, string method = "??", string stack_trace = "", Exception ex = null, string type = "Error")
 		{
             if (ex != null && ex is WebException)
-                    stack_trace = stack_trace ?? (" --------\r\n " + GetExceptionInfo(ex as WebException));
+                    stack_trace = stack_trace + (" --------\r\n " + GetExceptionInfo(ex as WebException));
             else if (ex != null && ex.InnerException != null && ex.InnerException is WebException) {
-                stack_trace = stack_trace ?? (" --------\r\n " + GetExceptionInfo(ex.InnerException as WebException));
+                stack_trace = stack_trace + (" --------\r\n " + GetExceptionInfo(ex.InnerException as WebException));
             }
             if (stack_trace == null) stack_trace = "";
 			// The short key names are the form fields posted to the error-log service; "resp"

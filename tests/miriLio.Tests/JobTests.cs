@@ -8,6 +8,7 @@ using Gcm.Client;
 using miriLio.Droid;
 using StandIn;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 using static miriLio.Tests.AppFixture;
 
@@ -284,6 +285,12 @@ namespace miriLio.Tests
             Shows("Prowadzący · Bartosz Wiśniewski", detail);
             Shows("Budynek · Kampus Klonowa Bud. 21", detail);
             Shows("Pokój · WOY/21/222", detail);
+
+            phone.Run("back");
+            PointAt(ClosedUrl(), f.Url);
+            Shows("TTP9", phone.Tap("Następny tydz."));
+            PointAt(f.Url, f.Url);
+            Shows("08:15 · Analiza matematyczna I - Wykład", phone.Tap("Odśwież"));
         }
 
         [Fact]
@@ -335,6 +342,9 @@ namespace miriLio.Tests
             {
                 restore();
             }
+            PointAt(ClosedUrl(), f.Url);
+            Shows("CCP9", phone.Tap("Odśwież"));
+            PointAt(f.Url, f.Url);
             phone.Tap("Odśwież");
             var detail = phone.Tap("Algebra liniowa");
             Shows("Uwaga {czerwony} · Zajęcia zostały odwołane", detail);
@@ -454,6 +464,16 @@ namespace miriLio.Tests
             Assert.Contains("notification 1229: Zmiana w planie | Odwołano wykład", phone.Left);
             Assert.True(App.Database.Settings.LastCCDate >= before);
             phone.Run("push");
+            Assert.Single(phone.Left, l => l.StartsWith("notification"));
+            var restore = AppFixture.Swap(f.Store.Data["classes"][2].AsObject(), "updated_at", DateTime.Now.AddMinutes(1).ToString("s"));
+            try
+            {
+                phone.Run("push");
+            }
+            finally
+            {
+                restore();
+            }
             Assert.Contains("notification 1229: Zmiany w planie zajęć | Nastąpiły zmiany w planie zajęć", phone.Left);
 
             phone = f.Boot();
@@ -470,6 +490,7 @@ namespace miriLio.Tests
             var code = "EDB#" + f.Store.ErrorLogs.Count + "-ULP9@";
             Shows("Pobieranie danych nie powiodło się z powodu błędu: " + code + " (Brak połączenie z serwerem)", error);
             Shows("Usefull Links Page", f.Store.ErrorLogs.Last()["msg"]);
+            Shows("miriLio.UsefullLinksPage+<LoadData>", f.Store.ErrorLogs.Last()["method"]);
             AppFixture.PointAt(f.Url, f.Url);
             Shows("Strona uczelni", phone.Tap("przycisk: Odśwież"));
         }
@@ -491,6 +512,8 @@ namespace miriLio.Tests
             phone.Tap("Matematyka");
             var table = AppFixture.OnUi(() => Host.RendererOf(AppFixture.Descendants(Host.ShownPages().Last()).OfType<TableView>().First()).GetType());
             Assert.Equal(typeof(AndroidTableViewRenderer), table);
+            var exported = typeof(App).Assembly.GetCustomAttributesData().Where(a => a.AttributeType == typeof(ExportRendererAttribute)).Select(a => (Type)a.ConstructorArguments[1].Value);
+            Assert.All(exported, t => Assert.True(typeof(IVisualElementRenderer).IsAssignableFrom(t) || typeof(CellRenderer).IsAssignableFrom(t), t.Name));
             phone.Tap("Biuro Karier");
             Shows("przełącznik: Nie", phone.Text);
             Shows("przełącznik: Tak", phone.Tap("przełącznik: Nie"));
