@@ -229,6 +229,11 @@ namespace miriLio
 
             listView.ItemSelected += (sender, args) =>
             {
+                // Clearing SelectedItem below raises this event again with a null item; that
+                // pass returns here, so the chosen entry keeps its colours.
+                if (args.SelectedItem == null)
+                    return;
+
                 // Resets the colours of the previously chosen item before highlighting the new
                 // one, so only one menu entry looks active.
                 if (selected != null)
@@ -238,8 +243,6 @@ namespace miriLio
 
                 selected = args.SelectedItem as MenuModel;
 
-                // Clearing SelectedItem below raises this event again with a null item, and this
-                // return stops that second pass.
                 if (selected == null)
                     return;
 

@@ -169,7 +169,7 @@ namespace miriLio { internal class ClassesGradesPage : AsyncContentPage { USOSAp
 		// Unknown or null unit or class type ids give an empty class type instead of throwing.
 		var unit = unit_id != null && grades.unit_info.ContainsKey(unit_id) ? grades.unit_info[unit_id] : null;
 		if (unit == null) return "";
-		var classtype = grades.classtype_info.ContainsKey(unit.classtype_id) ? grades.classtype_info[unit.classtype_id] : null;
+		var classtype = unit.classtype_id != null && grades.classtype_info.ContainsKey(unit.classtype_id) ? grades.classtype_info[unit.classtype_id] : null;
 		if (classtype == null) return "";
 		return classtype.name_pl;
 	}

@@ -33,11 +33,13 @@ namespace miriLio
             if (BindingContext is PaymentInfo)
             {
                 var payment = (PaymentInfo)BindingContext;
-                // ID -1 marks the balance row; it keeps no color or detail, so a recycled cell may
-                // show the previous row's values.
+                // ID -1 marks the balance row; it clears the detail and color a recycled cell may
+                // still show from a previous row.
                 if (payment.ID == -1)
                 {
                     Text = "Saldo";
+                    Detail = "";
+                    textRight.TextColor = TextColor;
                     // The amount is shown negated: a due of 120.5 appears as "-120,50 zł" or
                     // similar by culture, a deposit of -50 as "50.00 zł".
                     TextRight = String.Format("  {0:0.00} zł", -payment.KWOTA);

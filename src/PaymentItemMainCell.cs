@@ -32,10 +32,12 @@ namespace miriLio
             if (BindingContext is PaymentInfo)
             {
                 var payment = (PaymentInfo)BindingContext;
-                // ID -1 marks the balance row, which sets neither color nor detail.
+                // ID -1 marks the balance row, which clears the detail and color of a previous row.
                 if (payment.ID == -1)
                 {
                     Text = "Saldo";
+                    Detail = "";
+                    textRight.TextColor = TextColor;
                     // Sign is flipped for display, so a due of 30 shows as "-30.00 zł".
                     TextRight = String.Format("  {0:0.00} zł", -payment.KWOTA);
                 }

@@ -58,6 +58,14 @@ namespace miriLio.Droid
             _isFirstDesign = true;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            // The view tree keeps its listeners: this renderer leaves it when disposed.
+            if (disposing)
+                ViewTreeObserver.RemoveOnGlobalLayoutListener(this);
+            base.Dispose(disposing);
+        }
+
         public override void OnWindowFocusChanged(bool hasWindowFocus)
         {
             base.OnWindowFocusChanged(hasWindowFocus);

@@ -72,10 +72,9 @@ namespace miriLio.Helpers
                     Exception E = null;
                     try
                     {
-                        // ReadLine drops line breaks, so the result is the body with its lines
-                        // joined together.
+                        // ReadLine drops line breaks, so each line is put back with its own.
                         while (!streamReader.EndOfStream)
-                            sb.Append(streamReader.ReadLine());
+                            sb.AppendLine(streamReader.ReadLine());
                     }
                     catch (Exception ex)
                     {

@@ -3,8 +3,16 @@ using System;
 
 namespace Java.Lang
 {
-    public class Object
+    public class Object : IDisposable
     {
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
     }
 
     public sealed class Class : Object
