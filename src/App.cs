@@ -106,10 +106,6 @@ namespace miriLio
 
 		public static Page GetMainPage()
 		{
-            var hw = new HtmlWebViewSource();
-            hw.Html = "<html><body>Test</body></html>";
-
-
             settingsIcon = new ToolbarItem
             {
                  Icon = (FileImageSource)App.GetImage("settings"),

@@ -207,7 +207,7 @@ namespace miriLio
             // what is displayed.
             dp.Date = dateFirstDay;
             tableView.HasUnevenRows = true;
-            (tableView.Root as TableRoot).Add(lastSection);
+            tableView.Root.Add(lastSection);
 
             Content = tableView;
             // Records when cancelled classes were last loaded and saves it with the settings.

@@ -138,7 +138,7 @@ namespace miriLio { internal class ClassesGradesPage : AsyncContentPage { USOSAp
 			this.Content = new StackLayout
 			{
 				Padding = Device.OnPlatform(new Thickness(8), new Thickness(8), new Thickness(8, 8, 8, 8)),
-				Spacing = (double)Device.OnPlatform(20, 20, 20),
+				Spacing = Device.OnPlatform(20, 20, 20),
 				Orientation = StackOrientation.Horizontal,
 				Children =
 				{

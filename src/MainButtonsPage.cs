@@ -8,7 +8,7 @@ namespace miriLio
         public MainButtonsPage ()
 		{
 			Title = "miriLio";
-			// Five columns-wise: two 1-unit absolute gutters around two equal star columns, so the
+			// Four columns: two 1-unit absolute gutters around two equal star columns, so the
 			// tiles split the width evenly. Rows: logo 200, three tile rows of 90, credit line 20.
 			var grid = new Grid
 			{

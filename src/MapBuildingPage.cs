@@ -85,7 +85,7 @@ namespace miriLio
                 result = result.Replace("<body>", $"<body><h1>Budynek nie został znaleziony</h1>");
 
             // Every element whose id starts with "b" is hidden, then the requested building is
-            // shown again, and line 81 shows "base" again as well.
+            // shown again, and the next line shows "base" again as well.
             result = result.Replace("id=\"b", "style=\"display: none; \" id=\"b").Replace("style=\"display: none; \" id=\"b" + path_building_id + "\"", "id=\"b" + path_building_id + "\"");
 			result = result.Replace("style=\"display: none; \" id=\"base\"", "id=\"base\"");
 

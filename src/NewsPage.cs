@@ -17,11 +17,6 @@ namespace miriLio
 
 			var label = new Label { Text = "Aktualności", VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.CenterAndExpand };
 			this.Content = label;
-
-			new Label { Text = "Pobieram dane", HorizontalOptions = LayoutOptions.CenterAndExpand };
-
-			new ActivityIndicator { IsRunning = true, HorizontalOptions = LayoutOptions.CenterAndExpand };
-
 		}
 
 		protected override async Task LoadData()

@@ -164,7 +164,7 @@ namespace miriLio
                 // A zero balance is drawn white when LoginPage.isDark is set so it stays visible
                 // on a dark background, otherwise black.
                 sumLabel.TextColor = (sum >= 0) ? ((sum == 0 && LoginPage.isDark) ? Color.FromHex("FFFFFF") : ((sum == 0) ? Color.Black : Color.Green)) : Color.Red;
-                sumLabel.Text = $"{"Saldo: "}{String.Format("{0:0.00} zł", sum)}";
+                sumLabel.Text = "Saldo: " + String.Format("{0:0.00} zł", sum);
 
                 var t = new TapGestureRecognizer();
                 t.Tapped += t_Tapped;

@@ -115,7 +115,6 @@ namespace miriLio {
             isChanging = true;
             LastLoadedDate = dateFirstDay;
             this.ShowActivityIndicator();
-            var formatter = new DateToStringFormatter();
             Exception error = null;
             try {
                 tasks = await App.api.GetUserTimeTable(dateFirstDay);

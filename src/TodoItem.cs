@@ -59,18 +59,11 @@ namespace miriLio
 			this.SetBinding (TitleProperty, "Name");
 			NavigationPage.SetHasNavigationBar (this, true);
 
-			Label label = new Label {
-				FontSize = Device.GetNamedSize (NamedSize.Large, typeof(Label)),
-			};
-			label.SetBinding (Label.TextProperty, "Name");
-
 			tableView = new TableView {
 				Intent = TableIntent.Form,
 				Root = new TableRoot (),
 			};
 			tableView.Root.SetBinding (TableSection.TitleProperty, "Name");
-
-			var roomCell = new TextCell { Text = "Pokój", Detail = "1203" };
 
 			// Build the page.
 			Content = new StackLayout {
@@ -257,9 +250,6 @@ namespace miriLio
 	{
 		protected override void OnBindingContextChanged ()
 		{
-			// Unused; the bound value is only reapplied through DetailProperty below.
-			var todoItem = BindingContext;
-			
 			// Detail is taken from the bound property only when it holds a value, so a null keeps
 			// the Detail set at construction.
 			if (this.GetValue (ZALROBEXImageViewCell.DetailProperty) != null)

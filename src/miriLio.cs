@@ -34,14 +34,6 @@ namespace miriLio
             if (LoginPage.isDark)
                 BackgroundColor = Color.Black;
 
-            // The loading label and indicator are built but never placed, because Content is set
-            // to the table view.
-            Label loadText = new Label() { Text = "Pobieram dane" };
-            loadText.HorizontalOptions = LayoutOptions.CenterAndExpand;
-
-            ActivityIndicator loadIndcator = new ActivityIndicator { IsRunning = true };
-            loadIndcator.HorizontalOptions = LayoutOptions.CenterAndExpand;
-
             var cellProfileInfo = new ZALROBEXImageViewCellWithoutDetail() { Text = "Dane osobowe", ImageSource = App.GetImage("profil1") };
             var cellProfileInfo2 = new ZALROBEXImageViewCellWithoutDetail() { Text = "Dane studiów", ImageSource = App.GetImage("profil3") };
             var cellProfilGrades = new ZALROBEXImageViewCellWithoutDetail() { Text = "Moje oceny", ImageSource = App.GetImage("profil_oceny") };

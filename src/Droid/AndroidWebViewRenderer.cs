@@ -20,7 +20,6 @@ namespace miriLio.Droid
         {
             base.OnElementChanged(e);
 
-            var webView = e.NewElement;
             var browser = Control;
             // Nothing is configured while Control is null.
             if (browser == null) return;

@@ -28,7 +28,7 @@ namespace miriLio.Droid
             // falls through to the empty set, which matches any state.
             StateListDrawable thumbStates = new StateListDrawable();
             thumbStates.AddState(new int[] { Android.Resource.Attribute.StateChecked },
-                                 new ColorDrawable(new Android.Graphics.Color(0, 119, 255)));
+                                 new ColorDrawable(App.ZALROBEXAccentColor.ToAndroid()));
             thumbStates.AddState(new int[] { Android.Resource.Attribute.StateEnabled },
                                  new ColorDrawable(new Android.Graphics.Color(102, 102, 102)));
             thumbStates.AddState(new int[] { },

@@ -6,7 +6,6 @@ using Xamarin.Forms.Platform.Android;
 using Android.Views;
 
 [assembly: ExportRenderer(typeof(MasterDetailPage), typeof(miriLio.Droid.MasterDetailPageRenderer))]
-[assembly: ExportRenderer(typeof(MasterDetailPage), typeof(miriLio.Droid.MasterDetailPageRenderer))]
 namespace miriLio.Droid
 {
     public class MasterDetailPageRenderer: MasterDetailRenderer

@@ -59,12 +59,12 @@ namespace miriLio.Droid
 		
 		protected async Task Register(string registrationId)
 		{		
-			var result = await App.api.RegisterGCM(registrationId);
+			await App.api.RegisterGCM(registrationId);
 		}
 
 		protected async Task UnRegister(string registrationId)
 		{			
-			var result = await App.api.UnRegisterGCM(registrationId);
+			await App.api.UnRegisterGCM(registrationId);
 		}
 
 		private static readonly int CancelledClassesNotificationId = 1229;

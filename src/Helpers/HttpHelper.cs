@@ -17,13 +17,9 @@ namespace miriLio.Helpers
             request.Proxy = WebRequest.DefaultWebProxy;
         }
 
-        /// <summary>
-        /// Passes a typed null so the call resolves to the string overload that takes a
-        /// CookieContainer.
-        /// </summary>
         static public async Task<T> MakeRequest<T>(string URL, string args)
         {
-            string S = await MakeRequest(URL, args, (CookieContainer)null);
+            string S = await MakeRequest(URL, args, null);
             return MakeObject<T>(S);
         }
 
