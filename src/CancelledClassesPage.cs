@@ -164,14 +164,14 @@ namespace miriLio
                     }
                 });
             }
-            foreach (var monkeyGroup in grouped)
+            foreach (var dayGroup in grouped)
             {
-                TableSection monkeyGroupSection = new TableSection(formatter.Convert(monkeyGroup.Key, null, null, null).ToString());
-                foreach (var monkey in monkeyGroup)
+                TableSection daySection = new TableSection(formatter.Convert(dayGroup.Key, null, null, null).ToString());
+                foreach (var entry in dayGroup)
                 {
                     // Every entry listed here is flagged as cancelled before it is bound and
                     // handed to the detail page.
-                    monkey.is_cancelled = true;
+                    entry.is_cancelled = true;
                     Label l = new Label() { WidthRequest = 70, HorizontalOptions = LayoutOptions.Start };
                     l.SetBinding(Label.TextProperty, new Binding("start_time", stringFormat: "{0:HH:mm}"));
                     Label l4 = new Label() { };
@@ -192,16 +192,16 @@ namespace miriLio
                         }
 
                     };
-                    monkeyGroupSection.Add(vc);
+                    daySection.Add(vc);
 
                     vc.Tapped += vc_Tapped;
                     // The cell's BindingContext is what vc_Tapped casts back to TimeTable, so it
                     // must always hold the entry.
-                    vc.BindingContext = monkey;
-                    l4.BindingContext = monkey;
-                    l.BindingContext = monkey;
+                    vc.BindingContext = entry;
+                    l4.BindingContext = entry;
+                    l.BindingContext = entry;
                 }
-                tableView.Root.Add(monkeyGroupSection);
+                tableView.Root.Add(daySection);
             }
             // The picker is set to the loaded date only after a successful fetch, so it reflects
             // what is displayed.

@@ -99,9 +99,9 @@ namespace miriLio
 
 		public static List<TodoItem> GetChecklistItems(USOSApiProxy.student_programmes sp)
 		{
-			var za = new List<TodoItem>();
+			var items = new List<TodoItem>();
 
-			za.Add(new TodoItem()
+			items.Add(new TodoItem()
 			{
 				Name = "Biblioteka Główna ZALROBEX",
 				Address = "Lipowa 12",
@@ -113,7 +113,7 @@ namespace miriLio
 				www = "www.biblioteka.uni.example",
 			});
 
-			za.Add(new TodoItem()
+			items.Add(new TodoItem()
 			{
 				Name = "Biuro Karier",
 				Address = "Klonowa 8",
@@ -125,7 +125,7 @@ namespace miriLio
 				www = "www.bk.uni.example",
 			});
 
-			za.Add(new TodoItem()
+			items.Add(new TodoItem()
 			{
 				Name = "Dział Pomocy Materialnej",
 				Address = "Klonowa 8",
@@ -137,7 +137,7 @@ namespace miriLio
 				www = "www.dpm.uni.example",
 			});
 
-			za.Add(new TodoItem()
+			items.Add(new TodoItem()
 			{
 				Name = "Jednostka odpowiedzialna za płatności",
 				Address = "Lipowa 12",
@@ -148,24 +148,24 @@ namespace miriLio
 				mail = "platnosci1@uni.example; platnosci2@uni.example",
 			});
 
-			za.Add(GetSecretaryRoom(sp));
+			items.Add(GetSecretaryRoom(sp));
 
 			// The faculty library is optional, and a null result means no row is added.
-			var lc = GetLibraryRoom(sp);
-			if (lc != null)
-				za.Add(lc);
+			var library = GetLibraryRoom(sp);
+			if (library != null)
+				items.Add(library);
 
 			// Requires sp and sp.programme to be non-null; stored rows are read per programme id,
 			// so each programme keeps its own checklist state.
-			var tema = App.Database.GetItems(sp.programme.id);
-			foreach (var item in za)
+			var saved = App.Database.GetItems(sp.programme.id);
+			foreach (var item in items)
 			{
 				// ProgrammeId is stamped on every item, even ones with no saved row, so a later
 				// save is filed under the same programme that GetItems reads.
 				item.ProgrammeId = sp.programme.id;
 				// Saved rows are matched to built-in items only by Name, so renaming an item here
 				// orphans its stored notes and done state.
-				var current = tema.FirstOrDefault(c => c.Name == item.Name);
+				var current = saved.FirstOrDefault(c => c.Name == item.Name);
 				if (current != null)
 				{
 					// Copying the stored ID lets a save update the existing row instead of
@@ -176,19 +176,19 @@ namespace miriLio
 				}
 			}
 
-			return za;
+			return items;
 		}
 
 		static TodoItem GetSecretaryRoom(USOSApiProxy.student_programmes sp)
 		{
-			var x = sp.programme.id;
+			var programmeId = sp.programme.id;
 
 			// The programme id is split on '-': the first part picks the faculty and the optional
 			// second part picks the subunit. For example "WF-OB" gives ["WF", "OB"], while an id
 			// with no '-' gives one element, which is why every spl[1] read checks spl.Length
 			// first.
-			var spl = x.Split('-');
-			var tss = new TodoItem()
+			var spl = programmeId.Split('-');
+			var item = new TodoItem()
 			{
 				Name = "Dziekanat",
 			};
@@ -199,29 +199,29 @@ namespace miriLio
 				case "WBNS":
 				case "WB":
 					{
-						tss.Address = "Klonowa 8";
-						tss.Bulding = "Kampus Klonowa Bud. 23";
-						tss.BuldingId = "WOY/23";
-						tss.Room = "409";
-						tss.phone = "(00) 000 00 07";
-						tss.mail = "wbns@uni.example";
-						tss.www = "www.wbns.uni.example";
+						item.Address = "Klonowa 8";
+						item.Bulding = "Kampus Klonowa Bud. 23";
+						item.BuldingId = "WOY/23";
+						item.Room = "409";
+						item.phone = "(00) 000 00 07";
+						item.mail = "wbns@uni.example";
+						item.www = "www.wbns.uni.example";
 					}
 					break;
 				case "WFCH":
 				case "WF":
 					{
-						tss.phone = "(00) 000 00 08";
-						tss.mail = "wfch@uni.example";
-						tss.www = "www.wfch.uni.example";
+						item.phone = "(00) 000 00 08";
+						item.mail = "wfch@uni.example";
+						item.www = "www.wfch.uni.example";
 						// For this faculty the subunit matters only for part-time students;
 						// full-time students always get room 301.
 						if (!spNiestacjonarne(sp))
 						{
-							tss.Address = "Klonowa 8";
-							tss.Bulding = "Kampus Klonowa Bud. 23";
-							tss.BuldingId = "WOY/23";
-							tss.Room = "301";
+							item.Address = "Klonowa 8";
+							item.Bulding = "Kampus Klonowa Bud. 23";
+							item.BuldingId = "WOY/23";
+							item.Room = "301";
 						}
 						else
 						{
@@ -229,28 +229,28 @@ namespace miriLio
 							// unset.
 							if (spl.Length > 1)
 							{
-								var ora = spl[1];
-								switch (ora)
+								var subunit = spl[1];
+								switch (subunit)
 								{
 									case "ZOB":
 									case "OB":
-										tss.Address = "Klonowa 8";
-					                    tss.Bulding = "Kampus Klonowa Bud. 23";
-					                    tss.BuldingId = "WOY/23";
-					                    tss.Room = "301";
+										item.Address = "Klonowa 8";
+					                    item.Bulding = "Kampus Klonowa Bud. 23";
+					                    item.BuldingId = "WOY/23";
+					                    item.Room = "301";
 										break;
 									case "ZPS":
 									case "PS":
-										tss.Address = "Klonowa 8";
-					                    tss.Bulding = "Kampus Klonowa Bud. 14";
-					                    tss.BuldingId = "WOY/14";
-										tss.Room = "1407";
+										item.Address = "Klonowa 8";
+					                    item.Bulding = "Kampus Klonowa Bud. 14";
+					                    item.BuldingId = "WOY/14";
+										item.Room = "1407";
 										break;
 									default:
-										tss.Address = "Klonowa 8";
-					                    tss.Bulding = "Kampus Klonowa Bud. 23";
-					                    tss.BuldingId = "WOY/23";
-										tss.Room = "307";
+										item.Address = "Klonowa 8";
+					                    item.Bulding = "Kampus Klonowa Bud. 23";
+					                    item.BuldingId = "WOY/23";
+										item.Room = "307";
 										break;
 								}
 							}
@@ -260,69 +260,69 @@ namespace miriLio
 				case "WMP":
 				case "WM":
 					{
-						tss.Address = "Klonowa 8";
-	                    tss.Bulding = "Kampus Klonowa Bud. 21";
-	                    tss.BuldingId = "WOY/21";
-                        tss.Room = "113";
-						tss.phone = "(00) 000-00-09";
-						tss.mail = "matematyka@uni.example";
-						tss.www = "www.wmp.uni.example";
+						item.Address = "Klonowa 8";
+	                    item.Bulding = "Kampus Klonowa Bud. 21";
+	                    item.BuldingId = "WOY/21";
+                        item.Room = "113";
+						item.phone = "(00) 000-00-09";
+						item.mail = "matematyka@uni.example";
+						item.www = "www.wmp.uni.example";
 					}
 					break;
 				case "WNH":
 				case "WH":
 					{
-						tss.Address = "Lipowa 12";
-	                    tss.Bulding = "Kampus Lipowa Nowy Gmach";
-	                    tss.BuldingId = "DEW/BN";
-                        tss.Room = "314";
-						tss.mail = "polonistyka@uni.example";
-						tss.phone = "(00) 000 00 10";
-						tss.www = "www.wnh.uni.example";
+						item.Address = "Lipowa 12";
+	                    item.Bulding = "Kampus Lipowa Nowy Gmach";
+	                    item.BuldingId = "DEW/BN";
+                        item.Room = "314";
+						item.mail = "polonistyka@uni.example";
+						item.phone = "(00) 000 00 10";
+						item.www = "www.wnh.uni.example";
 					}
 					break;
 				case "WNHIS":
 				case "WS":
 					{
-						tss.Address = "Klonowa 8";
-	                    tss.Bulding = "Kampus Klonowa Bud. 23";
-	                    tss.BuldingId = "WOY/23";
+						item.Address = "Klonowa 8";
+	                    item.Bulding = "Kampus Klonowa Bud. 23";
+	                    item.BuldingId = "WOY/23";
 
-						tss.phone = "(00) 000 00 11";
-						tss.www = "www.wnhis.uni.example";
-						tss.mail = "wnhis@uni.example";
+						item.phone = "(00) 000 00 11";
+						item.www = "www.wnhis.uni.example";
+						item.mail = "wnhis@uni.example";
 						// The building is set before the subunit switch, so an unlisted subunit,
 						// or "MZ", keeps the building but has no room.
 						if (spl.Length > 1)
 						{
-							var ora = spl[1];
-							switch (ora)
+							var subunit = spl[1];
+							switch (subunit)
 							{
 								case "ARZ":
 								case "AR":
-									tss.Room = "223";
+									item.Room = "223";
 									break;
 
 								case "HSZ":
 								case "HS":
-									tss.Room = "224";
+									item.Room = "224";
 									break;
 
 								case "NHZ":
 								case "NH":
-									tss.Room = "225";
+									item.Room = "225";
 									break;
 
 								case "POZ":
 								case "PO":
-									tss.Room = "226";
+									item.Room = "226";
 									break;
 
 								case "EK":
 								case "EKN":
 								case "SOZ":
 								case "SO":
-									tss.Room = "228";
+									item.Room = "228";
 									break;
 
 								case "MZ":
@@ -333,53 +333,53 @@ namespace miriLio
 					break;
 				case "WNP":
 					{
-						tss.Address = "Klonowa 8";
-	                    tss.Bulding = "Kampus Klonowa Bud. 15";
-	                    tss.BuldingId = "WOY/15";
+						item.Address = "Klonowa 8";
+	                    item.Bulding = "Kampus Klonowa Bud. 15";
+	                    item.BuldingId = "WOY/15";
 						// Part-time students use 1507 and everyone else uses 1506.
-						tss.Room = spNiestacjonarne(sp) ? "1507" : "1506";
-						tss.phone = "(00) 000 00 12";
-						tss.mail = "pedagogika@uni.example";
-						tss.www = "www.pedagogika.uni.example";
+						item.Room = spNiestacjonarne(sp) ? "1507" : "1506";
+						item.phone = "(00) 000 00 12";
+						item.mail = "pedagogika@uni.example";
+						item.www = "www.pedagogika.uni.example";
 					}
 					break;
 				case "WPK":
 					{
-						tss.Address = "Lipowa 12";
-					    tss.Bulding = "Kampus Lipowa Stary Gmach";
-					    tss.BuldingId = "DEW/BS";
-						tss.Room = "047";
-						tss.phone = "(00) 000 00 13";
-						tss.mail = "prawokan@uni.example";
-						tss.www = "www.wpk.uni.example";
+						item.Address = "Lipowa 12";
+					    item.Bulding = "Kampus Lipowa Stary Gmach";
+					    item.BuldingId = "DEW/BS";
+						item.Room = "047";
+						item.phone = "(00) 000 00 13";
+						item.mail = "prawokan@uni.example";
+						item.www = "www.wpk.uni.example";
 					}
 					break;
 				case "WPRO":
 				case "WP":
 					{
-						tss.Address = "Klonowa 8";
-	                    tss.Bulding = "Kampus Klonowa Bud. 17";
-	                    tss.BuldingId = "WOY/17";
-						tss.www = "www.wpia.uni.example";
-						tss.phone = "(00) 000 00 14";
-						tss.mail = "dziekanat.wpia@uni.example";
+						item.Address = "Klonowa 8";
+	                    item.Bulding = "Kampus Klonowa Bud. 17";
+	                    item.BuldingId = "WOY/17";
+						item.www = "www.wpia.uni.example";
+						item.phone = "(00) 000 00 14";
+						item.mail = "dziekanat.wpia@uni.example";
 
 						if (spl.Length > 1)
 						{
-							var ora = spl[1];
-							switch (ora)
+							var subunit = spl[1];
+							switch (subunit)
 							{
 								case "ADZ":
 								case "AD":
-									tss.Room = !spNiestacjonarne(sp) ? "1717B" : "1717A";
+									item.Room = !spNiestacjonarne(sp) ? "1717B" : "1717A";
 									break;
 								case "WP":
 								case "WPZ":
-									tss.Room = !spNiestacjonarne(sp) ? "1718B" : "1718A";
+									item.Room = !spNiestacjonarne(sp) ? "1718B" : "1718A";
 									break;
 								case "SM":
 								case "SMZ":
-									tss.Room = !spNiestacjonarne(sp) ? "1705A" : "1705A";
+									item.Room = !spNiestacjonarne(sp) ? "1705A" : "1705A";
 									break;
 							}
 						}
@@ -387,34 +387,34 @@ namespace miriLio
 					break;
 				case "WSR":
 					{
-						tss.Address = "Brzozowo, ul. Polna 3";
-					    tss.Bulding = "Brzozowo, ul. Polna 3";
-					    tss.BuldingId = "LOM";
-						tss.Room = "2";
-						tss.phone = "(00) 000-00-15";
-						tss.mail = "wsr@uni.example";
-						tss.www = "www.wsr.uni.example";
+						item.Address = "Brzozowo, ul. Polna 3";
+					    item.Bulding = "Brzozowo, ul. Polna 3";
+					    item.BuldingId = "LOM";
+						item.Room = "2";
+						item.phone = "(00) 000-00-15";
+						item.mail = "wsr@uni.example";
+						item.www = "www.wsr.uni.example";
 					}
 					break;
 				case "WT":
 					{
-						tss.Address = "Lipowa 12";
-	                    tss.Bulding = "Kampus Lipowa Stary Gmach";
-	                    tss.BuldingId = "DEW/BS";
-						tss.Room = spNiestacjonarne(sp) ? "055" : "061";
-						tss.phone = "(00) 000 00 16";
-						tss.www = "www.teologia.uni.example";
-						tss.mail = "wtdz@uni.example";
+						item.Address = "Lipowa 12";
+	                    item.Bulding = "Kampus Lipowa Stary Gmach";
+	                    item.BuldingId = "DEW/BS";
+						item.Room = spNiestacjonarne(sp) ? "055" : "061";
+						item.phone = "(00) 000 00 16";
+						item.www = "www.teologia.uni.example";
+						item.mail = "wtdz@uni.example";
 					}
 					break;
 			}
-			return tss;
+			return item;
 		}
 
 		static string GetSocialHelpRoom(USOSApiProxy.student_programmes sp)
 		{
-			var x = sp.programme.id;
-			var spl = x.Split('-');
+			var programmeId = sp.programme.id;
+			var spl = programmeId.Split('-');
 			// The doctoral check runs before the faculty switch, so doctoral students get "003"
 			// whatever their faculty code.
 			if (spDoktoranckie(sp))
@@ -460,9 +460,9 @@ namespace miriLio
 
 		static TodoItem GetLibraryRoom(USOSApiProxy.student_programmes sp)
 		{
-			var x = sp.programme.id;
-			var spl = x.Split('-');
-			var tss = new TodoItem()
+			var programmeId = sp.programme.id;
+			var spl = programmeId.Split('-');
+			var item = new TodoItem()
 			{
 				Name = "Biblioteka wydziałowa",
 			};
@@ -479,12 +479,12 @@ namespace miriLio
 					{
 						if (spl.Length <= 1)
 							return null;
-						var ora = spl[1];
-						switch (ora)
+						var subunit = spl[1];
+						switch (subunit)
 						{
 							case "ZOB":
 							case "OB":
-								tss.Address = "Jesionowa 20";
+								item.Address = "Jesionowa 20";
 								break;
 							default:
 								return null;
@@ -493,45 +493,45 @@ namespace miriLio
 					break;
 				case "WMP":
 				case "WM":
-					tss.Address = "Klonowa 8";
-					tss.Bulding = "Kampus Klonowa Bud. 21";
-					tss.BuldingId = "WOY/21";
-					tss.Room = "113";
+					item.Address = "Klonowa 8";
+					item.Bulding = "Kampus Klonowa Bud. 21";
+					item.BuldingId = "WOY/21";
+					item.Room = "113";
 					break;
 				case "WNH":
 				case "WH":
-					tss.Address = "Lipowa 12";
-					tss.Bulding = "Kampus Lipowa Nowy Gmach";
-					tss.BuldingId = "DEW/BN";
-					tss.Room = "303";
+					item.Address = "Lipowa 12";
+					item.Bulding = "Kampus Lipowa Nowy Gmach";
+					item.BuldingId = "DEW/BN";
+					item.Room = "303";
 					break;
 				case "WNHIS":
 				case "WS":
-					tss.Address = "Klonowa 8";
-					tss.Bulding = "Kampus Klonowa Bud. 23";
-					tss.BuldingId = "WOY/23";
-					tss.Room = "110";
+					item.Address = "Klonowa 8";
+					item.Bulding = "Kampus Klonowa Bud. 23";
+					item.BuldingId = "WOY/23";
+					item.Room = "110";
 					break;
 				case "WNP":
-					tss.Address = "Klonowa 8";
-					tss.Bulding = "Kampus Klonowa Bud. 15";
-					tss.BuldingId = "WOY/15";
-					tss.Room = "1507";
+					item.Address = "Klonowa 8";
+					item.Bulding = "Kampus Klonowa Bud. 15";
+					item.BuldingId = "WOY/15";
+					item.Room = "1507";
 					break;
 				case "WPK":
 					return null;
 				case "WPRO":
 				case "WP":
-					tss.Address = "Klonowa 8";
-					tss.Bulding = "Kampus Klonowa Bud. 17";
-					tss.BuldingId = "WOY/17";
-					tss.Room = "1707";
+					item.Address = "Klonowa 8";
+					item.Bulding = "Kampus Klonowa Bud. 17";
+					item.BuldingId = "WOY/17";
+					item.Room = "1707";
 					break;
 				case "WSR":
-					tss.Address = "Brzozowo, ul. Polna 3";
-					tss.Bulding = "Brzozowo, ul. Polna 3";
-					tss.BuldingId = "LOM";
-					tss.Room = "118";
+					item.Address = "Brzozowo, ul. Polna 3";
+					item.Bulding = "Brzozowo, ul. Polna 3";
+					item.BuldingId = "LOM";
+					item.Room = "118";
 					break;
 				case "WT":
 					return null;
@@ -540,7 +540,7 @@ namespace miriLio
 				default:
 					return null;
 			}
-			return tss;
+			return item;
 		}
 
 		public class TodoItemCell : ZALROBEXImageViewCell

@@ -66,7 +66,7 @@ namespace miriLio
 						"profil_linki", "Przydatne linki", async delegate { await App.PushRoot(new UsefullLinksPage()); }),
                 2, 3);
 
-			var audiotorLabel = new Label ()
+			var creditLabel = new Label ()
 			{
                 Text = "created with care by studio.example ",
                 XAlign = TextAlignment.Center,
@@ -77,17 +77,17 @@ namespace miriLio
 			// the themed page.
 			if (App.Database.Settings.UseCustomTheme)
 			{
-				audiotorLabel.TextColor = Color.White;
+				creditLabel.TextColor = Color.White;
 			}
 
 			var tap = new TapGestureRecognizer();
 			tap.Tapped += async delegate {
 				await App.OpenLink("http://www.studio.example/");
 			};
-			audiotorLabel.GestureRecognizers.Add(tap);
+			creditLabel.GestureRecognizers.Add(tap);
 
             // Spans both tile columns in the last, 20-unit row.
-            grid.Children.Add(audiotorLabel, 1, 3, 4, 5);
+            grid.Children.Add(creditLabel, 1, 3, 4, 5);
 
 			// The grid's fixed rows total 490 units, so it is wrapped in a ScrollView for short
 			// screens.

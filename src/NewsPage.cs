@@ -73,13 +73,13 @@ namespace miriLio
 				var regex = new Regex("<img[^>]*src=\"([^\\\"]+)\"[^>]*>");
 				finalstr = regex.Replace(finalstr, "<a href=\"$1\"><img src=\"$1\" /></a>");
 
-				var tes = new HtmlWebViewSource();
-				tes.Html = "<!DOCTYPE html>\r\n<html><head><meta name=\"viewport\" content=\"width=device-width\">" + head + baseURI + "</head><body>" +
+				var htmlSource = new HtmlWebViewSource();
+				htmlSource.Html = "<!DOCTYPE html>\r\n<html><head><meta name=\"viewport\" content=\"width=device-width\">" + head + baseURI + "</head><body>" +
 					finalstr.Replace("src=\"/", "src=\"http://zalrobex.edu.pl/") + "</body></html>";
 				
 				this.Content = new NewsWebView
 				{
-					Source = tes,
+					Source = htmlSource,
 				};
 			}
 		}

@@ -91,7 +91,7 @@ namespace miriLio
                 (cancell.View as Button).Clicked += cancell_Tapped;
                 // Kept so the handler can relabel the button; it is set only here, and the button
                 // that fires the handler exists only on this path.
-                resultMessage = cancell;
+                cancelButtonCell = cancell;
                 tableView.Root[0].Add(cancell);
             }
             this.Content = tableView;
@@ -119,7 +119,7 @@ namespace miriLio
 						// the state from before the request; the button label and alert below read
 						// the new state.
 						info.is_cancelled = !info.is_cancelled;
-                        (resultMessage.View as Button).Text = (info.is_cancelled ? "Przywróć" : "Odwołaj") + " zajęcia";
+                        (cancelButtonCell.View as Button).Text = (info.is_cancelled ? "Przywróć" : "Odwołaj") + " zajęcia";
 
 						await DisplayAlert("Operacja zakończona","Zajęcia zostały "+(info.is_cancelled? "odwołane" :"przywrócone" ),"OK");
 
@@ -157,7 +157,7 @@ namespace miriLio
             await App.navPage.PushAsync(new MapPage(info.building_id, info.room_number, info.building_name));
         }
         ZALROBEXImageViewCell cancelledMessage;
-        ViewCell resultMessage;
+        ViewCell cancelButtonCell;
         bool message;
 
         async void building_Tapped(object sender, EventArgs e)

@@ -154,8 +154,8 @@ namespace miriLio {
             // with the current UI culture.
             var groupedData = from task in tasks
                               orderby task.start_time
-                              group task by formatter.Convert(task.start_time, typeof(string), null, System.Globalization.CultureInfo.CurrentUICulture).ToString() into monkeyGroup
-                              select new Grouping<string, USOSApiProxy.TimeTable>(monkeyGroup.Key, monkeyGroup);
+                              group task by formatter.Convert(task.start_time, typeof(string), null, System.Globalization.CultureInfo.CurrentUICulture).ToString() into dayGroup
+                              select new Grouping<string, USOSApiProxy.TimeTable>(dayGroup.Key, dayGroup);
             // The root is rebuilt on every refresh. Its title covers the loaded date through seven
             // days later, for example the 3rd to the 10th.
             tableView.Root = new TableRoot { Title = DateToStringFormatter.FormatDaySpan(LastLoadedDate.Value, LastLoadedDate.Value.AddDays(7)) };
