@@ -1,6 +1,17 @@
-using System; using System.Collections.Generic; using System.Linq; using System.Threading.Tasks; using Xamarin.Forms; using miriLio.Helpers; using System.Collections.ObjectModel;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using miriLio.Helpers;
+using System.Collections.ObjectModel;
 
-namespace miriLio { internal class ClassesGradesPage : AsyncContentPage { USOSApiProxy.UserTermsInfo info; USOSApiProxy.UserCourseInfo course;
+namespace miriLio
+{
+internal class ClassesGradesPage : AsyncContentPage
+{
+	USOSApiProxy.UserTermsInfo info;
+	USOSApiProxy.UserCourseInfo course;
 
 	public ClassesGradesPage()
 	{
@@ -173,4 +184,5 @@ namespace miriLio { internal class ClassesGradesPage : AsyncContentPage { USOSAp
 		if (classtype == null) return "";
 		return classtype.name_pl;
 	}
-} }
+}
+}
