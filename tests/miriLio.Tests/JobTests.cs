@@ -1,4 +1,4 @@
-// One test for each job of the app (J1-J21): the app is booted on the phone stand-in against the
+// One test for each job of the app: the app is booted on the phone stand-in against the
 // server stand-in, touched by what its screen shows, and checked for what the job must show.
 using System;
 using System.Globalization;
@@ -25,7 +25,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J01_StartShowsTheLoginPageInTheStoredTheme()
+        public void StartShowsTheLoginPageInTheStoredTheme()
         {
             var screen = f.Boot(s => s.IsAndroidDark = 1).Text;
             Assert.StartsWith("== miriLio - Logowanie ==", screen);
@@ -40,7 +40,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J02_LogInEndsInAMessageOrTheMainPage()
+        public void LogInEndsInAMessageOrTheMainPage()
         {
             var phone = f.Boot();
             Shows("Podaj login i hasło.", phone.Tap("Zaloguj"));
@@ -76,7 +76,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J03_MainPageMenuTilesAndToolbarNavigate()
+        public void MainPageMenuTilesAndToolbarNavigate()
         {
             var phone = f.SignIn("123456", "student1");
             Shows("[1] pasek: Ustawienia", phone.Text);
@@ -102,7 +102,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J04_NewsAreShownAndTheirLinksOpenOutside()
+        public void NewsAreShownAndTheirLinksOpenOutside()
         {
             var phone = f.Open("123456", "student1", "Aktualności");
             var screen = phone.Text;
@@ -115,7 +115,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J05_CalendarShowsTheWeekDayByDay()
+        public void CalendarShowsTheWeekDayByDay()
         {
             var today = DateTime.Today;
             var phone = f.Open("123456", "student1", "Kalendarz");
@@ -138,7 +138,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J06_StudiesMenuHasSixRowsForAStudentAndTwoOtherwise()
+        public void StudiesMenuHasSixRowsForAStudentAndTwoOtherwise()
         {
             var phone = f.Open("123456", "student1", "kafelek: (profil_dark.png) · Studia");
             var rows = new[] { "Dane osobowe", "Dane studiów", "Moje oceny", "Moje płatności", "Obiegówka", "Przydatne linki" };
@@ -155,7 +155,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J07_PersonalDataShowsTheProfile()
+        public void PersonalDataShowsTheProfile()
         {
             var screen = f.Open("123456", "student1", "Studia", "Dane osobowe").Text;
             Shows("Numer albumu · 123456", screen);
@@ -167,7 +167,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J08_StudyDataListsProgrammesWithStatusAndLink()
+        public void StudyDataListsProgrammesWithStatusAndLink()
         {
             var phone = f.Open("123456", "student1", "Studia", "Dane studiów");
             Shows("[2] (profil_aktualne_light.png) · Aktualne {niebieski} · Matematyka, studia stacjonarne I stopnia", phone.Text);
@@ -177,7 +177,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J09_GradesByTermNewestFirst()
+        public void GradesByTermNewestFirst()
         {
             var phone = f.Open("123456", "student1", "Studia", "Moje oceny");
             Shows("[2] Semestr letni 2024/25 {niebieski}\n    [3] Semestr zimowy 2024/25\n", phone.Text);
@@ -201,7 +201,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J10_PaymentsGroupsBalanceAndClipboard()
+        public void PaymentsGroupsBalanceAndClipboard()
         {
             var phone = f.Open("123456", "student1", "Studia", "Moje płatności");
             var screen = phone.Text;
@@ -232,7 +232,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J11_ChecklistUnitsOpenContactsAndKeepNotes()
+        public void ChecklistUnitsOpenContactsAndKeepNotes()
         {
             var phone = f.Open("123456", "student1", "Studia", "Obiegówka");
             Shows("Aktualne · Matematyka, studia stacjonarne I stopnia", phone.Text);
@@ -263,7 +263,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J12_TimetableShowsTheWeekAndClassDetails()
+        public void TimetableShowsTheWeekAndClassDetails()
         {
             var today = DateTime.Today;
             var phone = f.Open("123456", "student1", "Plan zajęć");
@@ -294,7 +294,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J13_LecturerCancelsAndRestoresAClass()
+        public void LecturerCancelsAndRestoresAClass()
         {
             Assert.DoesNotContain("przycisk:", f.Open("123456", "student1", "Plan zajęć", "08:15").Text);
             Shows("przycisk: Przywróć zajęcia", f.Open("bwisniewski", "wykladowca2", "Odwołane zajęcia", "Algebra liniowa").Text);
@@ -325,7 +325,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J14_CancelledClassesOfTheWeek()
+        public void CancelledClassesOfTheWeek()
         {
             var before = DateTime.Now;
             var phone = f.Open("123456", "student1", "Odwołane zajęcia");
@@ -352,7 +352,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J15_UsefulLinksOpenTheirUrl()
+        public void UsefulLinksOpenTheirUrl()
         {
             var phone = f.Open("123456", "student1", "kafelek: (profil_linki_dark.png)");
             Shows("Strona uczelni · http://www.uni.example", phone.Text);
@@ -362,7 +362,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J16_MapsShowOnlyTheBuildingOrRoom()
+        public void MapsShowOnlyTheBuildingOrRoom()
         {
             var phone = f.Open("123456", "student1", "Plan zajęć", "10:00", "Budynek ·");
             Shows("rysunek: widać base, bWOY_x5F_21, lWOY_x5F_21 (ukrytych: 4)", phone.Text);
@@ -378,7 +378,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J17_SettingsAreStoredAndKeptAfterARestart()
+        public void SettingsAreStoredAndKeptAfterARestart()
         {
             var phone = f.Open("123456", "student1", "pasek: Ustawienia");
             Shows("Temat kolorystyczny {niebieski} · Jasny", phone.Text);
@@ -428,7 +428,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J18_LogOutReturnsToTheLoginPage()
+        public void LogOutReturnsToTheLoginPage()
         {
             var phone = f.SignIn("123456", "student1", s => { s.IsRemembered = true; s.Login = "654321"; s.Password = "student2"; });
             Assert.Equal(("123456", "student1"), (App.Database.Settings.Login, App.Database.Settings.Password));
@@ -452,7 +452,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J19_PushMessagesPostANotification()
+        public void PushMessagesPostANotification()
         {
             var phone = f.Boot(s => { s.IsRemembered = true; s.Login = "123456"; s.Password = "student1"; s.RegisterPushup = true; });
             phone.Tap("Zaloguj");
@@ -482,7 +482,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J20_ErrorShowsTheLogCodeAndRetryLoads()
+        public void ErrorShowsTheLogCodeAndRetryLoads()
         {
             var phone = f.SignIn("123456", "student1");
             AppFixture.PointAt(AppFixture.ClosedUrl(), f.Url);
@@ -496,7 +496,7 @@ namespace miriLio.Tests
         }
 
         [Fact]
-        public void J21_RegisteredRenderersDrawRowsAndSwitches()
+        public void RegisteredRenderersDrawRowsAndSwitches()
         {
             var phone = f.Open("123456", "student1", "Studia", "Moje płatności");
             var drawn = AppFixture.OnUi(() =>
