@@ -106,14 +106,14 @@ namespace miriLio
                 {
                     // The rank also picks the icon: 4 gets the removed icon, 3 the completed icon,
                     // and every other rank, including 9 for unknown statuses, the current icon.
-                    var code = programmesStatusTranslate.ContainsKey(info.status) ? programmesStatusTranslate[info.status].Value : 9;
+                    var statusWeight = programmesStatusTranslate.ContainsKey(info.status) ? programmesStatusTranslate[info.status].Value : 9;
 
                     var fac = new ZALROBEXImageViewCell
                     {
                         Text = programmesStatusTranslate.ContainsKey(info.status) ? programmesStatusTranslate[info.status].Key : info.status,
                         Detail = info.programme.description.pl,
                         TextColor = App.ZALROBEXAccentColor,
-                        ImageSource = code == 4 ? App.GetImage("profil_skreslony") : code == 3 ? App.GetImage("profil_ukonczone") : App.GetImage("profil_aktualne"),
+                        ImageSource = statusWeight == 4 ? App.GetImage("profil_skreslony") : statusWeight == 3 ? App.GetImage("profil_ukonczone") : App.GetImage("profil_aktualne"),
                         IsClickable = true
                     };
                     // The lambda captures the foreach variable; in C# 5 and later each iteration

@@ -157,14 +157,14 @@ namespace miriLio
                     // The rank picks the icon: 4 removed, 3 finished, anything else, including 2
                     // and unknown 9, uses the current icon. Unknown statuses show the raw status
                     // text.
-                    int circleNumber = programmesStatusTranslate.ContainsKey(prog.status) ? programmesStatusTranslate[prog.status].Value : 9;
+                    int statusWeight = programmesStatusTranslate.ContainsKey(prog.status) ? programmesStatusTranslate[prog.status].Value : 9;
                     programmesContent.Add(new ImageCell()
                     {
                         Text = programmesStatusTranslate.ContainsKey(prog.status)
                             ? programmesStatusTranslate[prog.status].Key
                             : prog.status,
                         Detail = prog.programme.description.pl,
-                        ImageSource = LoginPage.isDark ? (circleNumber == 4 ? "profil_skreslony_dark.png" : (circleNumber == 3 ? "profil_ukonczone_dark.png" : "profil_aktualne_dark.png")) : (circleNumber == 4 ? "profil_skreslony_light.png" : (circleNumber == 3 ? "profil_ukonczone_light.png" : "profil_aktualne_light.png"))
+                        ImageSource = LoginPage.isDark ? (statusWeight == 4 ? "profil_skreslony_dark.png" : (statusWeight == 3 ? "profil_ukonczone_dark.png" : "profil_aktualne_dark.png")) : (statusWeight == 4 ? "profil_skreslony_light.png" : (statusWeight == 3 ? "profil_ukonczone_light.png" : "profil_aktualne_light.png"))
                     });
                 }
                 contentViewTable.Root.Add(programmesContent);
